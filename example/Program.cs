@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.Serialization;
+using System.Xml;
 using com.mireto.productmanager.contracts;
 
 var product = new Product
@@ -35,7 +36,7 @@ using (var installer = Process.Start("sleep", "5"))
 
 var info = new ProductInfo { Product = product, Status = ProductStatus.Ok, LicenseExpiry = product.LicenseExpiry };
 var writer = new StringWriter();
-using (var xml = System.Xml.XmlWriter.Create(writer, new System.Xml.XmlWriterSettings { Indent = true }))
+using (var xml = XmlWriter.Create(writer, new XmlWriterSettings { Indent = true }))
 {
 	new DataContractSerializer(typeof(ProductInfo)).WriteObject(xml, info);
 }
