@@ -33,5 +33,4 @@ namespace com.mireto.productmanager.contracts
 		IInstalledInfo CreateInstalledInfo { get; }
 		IFileDownload CreateFileDownload { get; }
 	}
-    
 }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-    using System.Diagnostics;
+using System.Diagnostics;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Text;
@@ -42,7 +42,7 @@ namespace com.mireto.productmanager.contracts
 
 		[DataMember]
 		public virtual string InstallerLocalPath { get; set; }
-        
+
 		[DataMember]
 		public virtual Dictionary<string, string> Parameters { get; set; }
 
