@@ -78,9 +78,9 @@ namespace com.mireto.productmanager.contracts
 
 		public bool CurrentlyRunningInstaller
 		{
-			// Nonzero only while Status names a live matching process started within the last 20
+			// True only while Status names a live matching process started within the last 20
 			// minutes.
-			get { return !(ExtractProcessIdFromStatus() == 0); }
+			get { return ExtractProcessIdFromStatus() != 0; }
 		}
 
 		/// <summary>
@@ -90,10 +90,10 @@ namespace com.mireto.productmanager.contracts
 		/// </summary>
 		public void SetStatusFromInstallerProcess(int processId, string name)
 		{
-			var productName = Path.GetFileNameWithoutExtension(name);
+			var processName = Path.GetFileNameWithoutExtension(name);
 			Status = (processId == 0)
 							? null
-							: string.Format("Installing,{0},{1},{2}", SystemTimeProvider.Now().ToString("o"), processId, productName);
+							: string.Format("Installing,{0},{1},{2}", SystemTimeProvider.Now().ToString("o"), processId, processName);
 		}
 
 		private string GetParameter(string key)
